@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RandomLevelButton : MonoBehaviour
+{		
+	public void CreateRandomLevel()
+	{
+		GameControl.Instance.LoadRandomLevelScene();
+	}
+}
