@@ -86,7 +86,7 @@ public class GameState
     /// </summary>
     /// <param name="unlockedConstellations">Array of constellations that are to be unlocked</param>
     /// <param name="completeAllLevels">If true, set all levels of the constellations in the array to completed</param>
-    public void UnlockConstellations(Constellation[] unlockedConstellations, bool completeAllLevels)
+    public void UnlockConstellations(Constellation[] unlockedConstellations, bool completeAllLevels = false)
     {
         // Each constellation is matched by its GameObject name, and First throws if that name is
         // missing from the saved data.

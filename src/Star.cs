@@ -46,7 +46,7 @@ public class Star : MonoBehaviour
         var player = other.gameObject.GetComponent<PlayerObject>();
         if (player != null)
         {
-            player.Die(antistar ? PlayerObject.DeathType.Frozen : PlayerObject.DeathType.Burned);
+            player.Die(antistar ? PlayerObject.AntistarDeath : PlayerObject.StarDeath);
             return;
         }
 

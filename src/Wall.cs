@@ -68,7 +68,7 @@ public class Wall : MonoBehaviour
 
         if (other.GetComponent<PlayerObject>() != null && IsDeadly)
         {
-            other.gameObject.GetComponent<PlayerObject>().Die(PlayerObject.DeathType.Burned);
+            other.gameObject.GetComponent<PlayerObject>().Die(PlayerObject.StarDeath);
             return;
         }
 
