@@ -188,7 +188,7 @@ public class ConstellationManager : MonoBehaviour {
             // playable.
             foreach (Constellation unlockConstellation in constellation.UnlocksConstellations)
             {
-                unlockConstellation.UpdateStatus(gameState.GetConstellationData(constellation.gameObject.name));
+                unlockConstellation.UpdateStatus(gameState.GetConstellationData(unlockConstellation.gameObject.name));
 
                 // unlock first star in the constellation
                 unlockConstellation.ConstellationStars[0].SetPlayable();
@@ -221,7 +221,7 @@ public class ConstellationManager : MonoBehaviour {
                     continue;
                 }
 
-                unlockConstellation.UpdateStatus(gameState.GetConstellationData(constellation.gameObject.name));
+                unlockConstellation.UpdateStatus(gameState.GetConstellationData(unlockConstellation.gameObject.name));
 
                 // unlock first star in the constellation
                 unlockConstellation.ConstellationStars[0].SetPlayable();
