@@ -154,6 +154,7 @@ namespace UnityEngine
         private bool _paused;
 
         public AudioClip clip;
+        public bool playOnAwake = true;
         public float volume = 1, pitch = 1, time;
         public bool isPlaying { get; private set; }
 

@@ -115,7 +115,8 @@ namespace UnityEngine
             SceneManager.sceneLoaded?.Invoke(new Scene(name), LoadSceneMode.Single);
         }
 
-        internal static IEnumerable<GameObject> ActiveObjects()
+        // The active objects, in hierarchy order.
+        public static IEnumerable<GameObject> ActiveObjects()
         {
             var stack = new Stack<GameObject>(roots.AsEnumerable().Reverse());
             while (stack.Count > 0)
@@ -140,6 +141,9 @@ namespace UnityEngine
             foreach (MonoBehaviour behaviour in go.GetComponentsInChildren<MonoBehaviour>())
                 if (behaviour && behaviour.gameObject.activeInHierarchy)
                     Wake(behaviour);
+            foreach (AudioSource source in go.GetComponentsInChildren<AudioSource>())
+                if (source.playOnAwake && source.enabled)
+                    source.Play();
         }
 
         internal static void Wake(MonoBehaviour behaviour)
