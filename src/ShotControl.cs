@@ -251,6 +251,7 @@ public class ShotControl : MonoBehaviour
     */
 	public void SetShotDirection(Vector2 shotDirection)
 	{
-        UpdateShotPreview(shotDirection - _forceVector);
+        // UpdateShotPreview scales its delta by screenSizeFactor, so the difference is unscaled first
+        UpdateShotPreview((shotDirection - _forceVector) / screenSizeFactor);
     }
 }
