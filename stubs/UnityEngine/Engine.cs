@@ -23,6 +23,11 @@ namespace UnityEngine
         internal static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         internal static string activeScene = "", pendingScene;
         internal static bool building;
+        // Counts changes to the hierarchy, its components and their active state.
+        internal static int changes;
+        private static int _listedChanges = -1;
+        private static List<Component> _components;
+        private static readonly Dictionary<Type, object> _lists = new Dictionary<Type, object>();
         private static float _fixedTimeLeft;
         private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -33,6 +38,7 @@ namespace UnityEngine
         {
             go.prefab = true;
             roots.Remove(go);
+            changes++;
             return go;
         }
 
@@ -130,8 +136,19 @@ namespace UnityEngine
             }
         }
 
-        // The components of type T on active objects, in hierarchy order.
-        internal static List<T> All<T>() => ActiveObjects().ToList().SelectMany(o => o.components.OfType<T>()).ToList();
+        // The components of type T on active objects, in hierarchy order; listed again after a change.
+        internal static List<T> All<T>()
+        {
+            if (_listedChanges != changes)
+            {
+                _components = ActiveObjects().SelectMany(o => o.components).ToList();
+                _lists.Clear();
+                _listedChanges = changes;
+            }
+            if (!_lists.TryGetValue(typeof(T), out object list))
+                _lists[typeof(T)] = list = _components.OfType<T>().ToList();
+            return (List<T>)list;
+        }
 
         // Awake and OnEnable for the behaviours of an object that became active.
         internal static void Activate(GameObject go)

@@ -34,6 +34,7 @@ namespace UnityEngine
             {
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
+                Engine.changes++;
             }
         }
 
@@ -156,6 +157,7 @@ namespace UnityEngine
             if (activeSelfField == value)
                 return;
             activeSelfField = value;
+            Engine.changes++;
             if (value)
                 Engine.Activate(this);
         }
@@ -164,6 +166,7 @@ namespace UnityEngine
         {
             component.gameObject = this;
             components.Add(component);
+            Engine.changes++;
             return component;
         }
 
@@ -178,7 +181,14 @@ namespace UnityEngine
             return component;
         }
 
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T GetComponent<T>()
+        {
+            foreach (Component c in components)
+                if (c is T found)
+                    return found;
+            return default;
+        }
+
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
@@ -322,6 +332,7 @@ namespace UnityEngine
             Quaternion worldRotation = rotation;
             Detach();
             _parent = newParent;
+            Engine.changes++;
             if (newParent == null)
                 Engine.roots.Add(gameObject);
             else
@@ -339,10 +350,12 @@ namespace UnityEngine
                 return;
             _parent.children.Remove(this);
             _parent.children.Add(this);
+            Engine.changes++;
         }
 
         internal void Detach()
         {
+            Engine.changes++;
             if (_parent == null)
                 Engine.roots.Remove(gameObject);
             else

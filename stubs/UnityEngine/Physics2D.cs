@@ -34,7 +34,7 @@ namespace UnityEngine
 
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         internal Vector2 center => transform.TransformPoint(offset);
-        internal bool TakesPart => this && enabled && gameObject.activeInHierarchy && (attachedRigidbody == null || attachedRigidbody.simulated);
+        internal bool TakesPart => this && enabled && gameObject.activeInHierarchy && (attachedRigidbody is var body && (body == null || body.simulated));
 
         public bool IsTouching(Collider2D collider) => Physics2D.Contact(this, collider).distance < 0;
         public ColliderDistance2D Distance(Collider2D collider) => new ColliderDistance2D { distance = Physics2D.Contact(this, collider).distance };
@@ -205,13 +205,13 @@ namespace UnityEngine
                     body.transform.rotation *= Quaternion.Euler(0, 0, body.angularVelocity * Time.fixedDeltaTime);
             }
 
-            List<Collider2D> colliders = Engine.All<Collider2D>().Where(c => c.TakesPart).ToList();
+            var colliders = Engine.All<Collider2D>().Where(c => c.TakesPart).Select(c => (collider: c, body: c.attachedRigidbody)).ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
+                    var (a, bodyA) = colliders[i];
+                    var (b, bodyB) = colliders[j];
                     if (bodyA == bodyB || !a.TakesPart || !b.TakesPart)
                         continue;
                     var (distance, normal) = Contact(a, b);
