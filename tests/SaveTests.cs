@@ -1,17 +1,4 @@
-using System;
-using System.IO;
-using System.Runtime.CompilerServices;
 using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public static class TestSetup
-{
-    // The save paths are read once, so the folder is set before anything touches them.
-    [ModuleInitializer]
-    internal static void PointSavesAtTemporaryFolder() => Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH",
-        Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
-}
 
 public class SaveTests
 {
