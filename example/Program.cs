@@ -109,7 +109,7 @@ public static class Host
     {
         Input.touchList.Clear();
         for (int i = 0; i + 3 < numbers.Length; i += 4)
-            Input.touchList.Add(new Touch { fingerId = i / 4, position = new Vector2(numbers[i], numbers[i + 1]), deltaPosition = new Vector2(numbers[i + 2], numbers[i + 3]), phase = TouchPhase.Moved });
+            Input.touchList.Add(new Touch { position = new Vector2(numbers[i], numbers[i + 1]), deltaPosition = new Vector2(numbers[i + 2], numbers[i + 3]), phase = TouchPhase.Moved });
     }
 
     private static void Click(string name)

@@ -125,9 +125,7 @@ namespace UnityEngine
                     events.Add((this, name, setting.method, Time.time + setting.delay));
         }
 
-        public int GetInteger(string name) => _parameters.TryGetValue(name, out object value) ? (int)value : 0;
         public void SetBool(string name, bool value) => _parameters[name] = value;
-        public bool GetBool(string name) => _parameters.TryGetValue(name, out object value) && (bool)value;
 
         internal static void RunEvents()
         {

@@ -13,7 +13,7 @@ namespace UnityEngine
     // The host's entry point: it registers scenes, runs frames and sends application events.
     public static class Engine
     {
-        public const float FrameTime = 1 / 60f;
+        private const float FrameTime = 1 / 60f;
 
         // Layer names that LayerMask.NameToLayer looks up, set by the host.
         public static readonly string[] LayerNames = new string[32];
@@ -243,13 +243,12 @@ namespace UnityEngine
         public static float fixedUnscaledDeltaTime => fixedDeltaTime / timeScale;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Moved, Stationary }
 
     public enum KeyCode { R, Escape }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position, deltaPosition;
         public TouchPhase phase;
     }
@@ -269,12 +268,11 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => mouseButtons[button];
         public static float GetAxisRaw(string axisName) => axes.TryGetValue(axisName, out float value) ? value : 0;
 
-        // A finger that stays down becomes a stationary touch; lifted fingers go.
+        // A finger that stays down becomes a stationary touch until the host lifts it.
         internal static void EndFrame()
         {
-            touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
             for (int i = 0; i < touchList.Count; i++)
-                touchList[i] = new Touch { fingerId = touchList[i].fingerId, position = touchList[i].position, phase = TouchPhase.Stationary };
+                touchList[i] = new Touch { position = touchList[i].position, phase = TouchPhase.Stationary };
         }
     }
 
@@ -340,7 +338,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {

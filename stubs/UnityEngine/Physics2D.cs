@@ -107,7 +107,6 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public float fraction, distance;
-        public Vector2 point;
     }
 
     // What a collision reports to one of the two objects: the other's parts.
@@ -146,7 +145,7 @@ namespace UnityEngine
             {
                 float t = c.TakesPart && (layerMask & 1 << c.gameObject.layer) != 0 ? c.Ray(origin, d) : float.PositiveInfinity;
                 if (t <= distance && (hit.collider == null || t < hit.distance))
-                    hit = new RaycastHit2D { collider = c, distance = t, fraction = t / distance, point = origin + d * t };
+                    hit = new RaycastHit2D { collider = c, distance = t, fraction = t / distance };
             }
             return hit;
         }
