@@ -54,7 +54,7 @@ public class PlayerPathRenderer : MonoBehaviour
 			// frequently changing.
 			for( ; pathIndex < endIndex; pathIndex++ )
 			{
-				_lineRenderers[segmentIndex].SetPosition(lineNumPoints - pathIndex - 1, path.Positions[pathIndex]);
+				_lineRenderers[segmentIndex].SetPosition(lineNumPoints - (pathIndex - startIndex) - 1, path.Positions[pathIndex]);
 			}
 			
 			pathIndex++;

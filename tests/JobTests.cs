@@ -124,7 +124,15 @@ public class JobTests : GameTest
         Host.Start("Constellations");
         EnterLevel("Star 1");
         Run("drag 0 192", "frames 1");
-        Assert.Equal(2, GameObject.Find("Path").GetComponentsInChildren<LineRenderer>().Count(l => l.enabled));
+        LineRenderer[] lines = GameObject.Find("Path").GetComponentsInChildren<LineRenderer>().Where(l => l.enabled).ToArray();
+        Assert.Equal(2, lines.Length);
+        // The second line runs from the partner teleporter (drawn last point first), and the preview has ended.
+        Vector3 from = lines[1].GetPosition(lines[1].positionCount - 1), to = lines[1].GetPosition(0);
+        Assert.Equal(3.1f, from.x, 1);
+        Assert.Equal(-1.4f, from.y, 1);
+        Assert.Equal(6.4f, to.x, 1);
+        Assert.Equal(1.9f, to.y, 1);
+        Assert.Equal(1, Time.timeScale);
 
         Run("release", "frames 35");
         // Without the teleporter the ball would be up and to the right of its start.
