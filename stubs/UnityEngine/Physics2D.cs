@@ -1,7 +1,8 @@
 // A plain stand-in for the Unity engine's 2D physics: bodies move in straight lines by their
-// velocity, circles and rotated boxes report when they begin and end overlapping, and a body that
-// hits a solid collider has its velocity reflected off the contact normal. No gravity, friction
-// or effector forces. Nothing here is Unity's own code.
+// velocity, bent only by point effectors (a constant force along the line from the effector's
+// object to a body inside one of its triggers), circles and rotated boxes report when they begin
+// and end overlapping, and a body that hits a solid collider has its velocity reflected off the
+// contact normal. No gravity or friction. Nothing here is Unity's own code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -191,9 +192,18 @@ namespace UnityEngine
             return (distance, box.transform.rotation * normal);
         }
 
-        // One fixed step: move the bodies, then report the overlaps that began, go on and ended.
+        // One fixed step: apply the effectors, move the bodies, then report the overlaps that began, go on and ended.
         internal static void Step()
         {
+            var colliders = Engine.All<Collider2D>().Where(c => c.TakesPart).Select(c => (collider: c, body: c.attachedRigidbody)).ToList();
+            foreach (PointEffector2D effector in Engine.All<PointEffector2D>().Where(e => e.enabled))
+            {
+                var fields = effector.GetComponents<Collider2D>().Where(c => c.isTrigger && c.TakesPart).ToList();
+                foreach (Rigidbody2D body in Engine.All<Rigidbody2D>().Where(b => b.simulated))
+                    if (colliders.Any(c => c.body == body && fields.Any(f => Contact(c.collider, f).distance < 0)))
+                        body.velocity += ((Vector2)(body.transform.position - effector.transform.position)).normalized * (effector.forceMagnitude / body.mass * Time.fixedDeltaTime);
+            }
+
             foreach (Rigidbody2D body in Engine.All<Rigidbody2D>().Where(b => b.simulated))
             {
                 Vector3 position = body.transform.position;
@@ -204,7 +214,6 @@ namespace UnityEngine
                     body.transform.rotation *= Quaternion.Euler(0, 0, body.angularVelocity * Time.fixedDeltaTime);
             }
 
-            var colliders = Engine.All<Collider2D>().Where(c => c.TakesPart).Select(c => (collider: c, body: c.attachedRigidbody)).ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
