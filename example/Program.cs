@@ -88,6 +88,9 @@ public static class Host
             case "show":
                 Show();
                 break;
+            case "pause":
+                Engine.Pause(true);
+                break;
             case "quit":
                 Engine.Quit();
                 return false;

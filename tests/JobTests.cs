@@ -11,7 +11,9 @@ public class JobTests : GameTest
     public void NewStartWritesTheMapToTheSaveAndTheNextStartLoadsIt()
     {
         Host.Start("Constellations");
+        Run("touch 900 500 -5000 0", "pause");
         GameState state = SaveLoadManager.LoadGameState(false);
+        Assert.Equal(5, state.CameraX);
         Assert.Equal(new[] { "Constellation 1", "Constellation 2" }, state.Constellations.Select(c => c.ConstellationName));
         Assert.Equal(new[] { "Star 1", "Star 2", "Star 3" }, state.Constellations[0].Stars.Select(s => s.StarName));
         Assert.True(state.Constellations[0].Unlocked);
