@@ -56,9 +56,11 @@ public class BackgroundMusic : MonoBehaviour {
                 _currentTrack = (_currentTrack + 1) % tracks.Length;
                 tracks[_currentTrack].volume = Volume;
                 _changingTrack = false;
-                if (!paused)
+                tracks[_currentTrack].Play();
+                if (paused)
                 {
-                    tracks[_currentTrack].Play();
+                    // Started and held, so that un-pausing the music plays the new track.
+                    tracks[_currentTrack].Pause();
                 }
             }
         }

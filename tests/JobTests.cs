@@ -250,6 +250,11 @@ public class JobTests : GameTest
         AudioSource next = tracks.Single(t => t.isPlaying);
         Assert.NotSame(first, next);
         Assert.Equal(0.4f, next.volume);
+
+        // Paused mid-fade, the switch comes while paused; turned on again, the new track plays.
+        Run("frames " + (int)((next.clip.length - next.time - 3) * 60), "click Settings Button", "click Music Toggle", "frames 240", "click Music Toggle");
+        Assert.False(next.isPlaying);
+        Assert.Single(tracks, t => t.isPlaying);
     }
 
     [Fact]
