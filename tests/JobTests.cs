@@ -82,6 +82,10 @@ public class JobTests : GameTest
         Assert.Null(GameObject.Find("Reset Hint"));
         Run("frames 10");
         Assert.NotNull(GameObject.Find("Reset Hint"));
+
+        // The language changes while the hint is hidden; it shows again in the new language.
+        Run("drag 0 0", "release", "frames 40", "click Settings Button", "click Language Switch", "drag 0 0", "release", "frames 185");
+        Assert.Equal("Tippen, um den Schuss zurückzusetzen", Get<TMP_Text>("Reset Hint").text);
     }
 
     [Fact]

@@ -157,9 +157,10 @@ public class RuleTests : GameTest
     {
         Host.Start("Constellations");
         var missing = new GameObject("missing");
+        missing.SetActive(false);
         missing.AddComponent<TMP_Text>().text = "old";
         missing.AddComponent<Localization.LocalizedTextElement>().key = "no_such_key";
-        Run("frames 1");
+        missing.SetActive(true);
         Assert.Equal("", missing.GetComponent<TMP_Text>().text);
 
         string german = Path.Combine(System.AppContext.BaseDirectory, "Resources", "de", "localized_text_de.json");

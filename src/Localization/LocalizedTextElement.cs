@@ -22,8 +22,9 @@ namespace Localization
             _tmpText = GetComponent<TMP_Text>();
         }
         
-        public void Start()
+        public void OnEnable()
         {
+            // Runs each time the element shows, since SetLanguage refreshes only active elements.
             // Without a manager the text stays as it is until SetLanguage refreshes it.
             if (LocalizationManager.Instance != null)
             {
