@@ -43,7 +43,7 @@ public class PlayerObject : MonoBehaviour
 	private AudioSource _audioSourceRespawn;
 	private Rigidbody2D _rigidBody;
 	private int _collisionCount = 0;
-	private HashSet<string> _collisionSet = new HashSet<string>();
+	private HashSet<GameObject> _collisionSet = new HashSet<GameObject>();
 
 	// Use this for initialization
 	void Start()
@@ -191,11 +191,11 @@ public class PlayerObject : MonoBehaviour
 			     go.layer == LayerMask.NameToLayer("Moving Walls"))
 			{
 				// make sure that the player isn't counting collisions with the same object more than once
-				if( !_collisionSet.Contains(go.name) )
+				if( !_collisionSet.Contains(go) )
 				{
 					_collisionWithCrusher = _collisionWithCrusher || go.GetComponent<Wall>().CanCrushPlayer;
 					_collisionCount++;
-					_collisionSet.Add(go.name);
+					_collisionSet.Add(go);
 				}
 			}
 		}
@@ -217,11 +217,11 @@ public class PlayerObject : MonoBehaviour
 				 go.layer == LayerMask.NameToLayer("Moving Walls"))
 			{
 				// make sure that the player isn't counting collisions with the same object more than once
-				if( !_collisionSet.Contains(go.name) )
+				if( !_collisionSet.Contains(go) )
 				{
 					_collisionWithCrusher = _collisionWithCrusher || go.GetComponent<Wall>().CanCrushPlayer;
 					_collisionCount++;
-					_collisionSet.Add(go.name);
+					_collisionSet.Add(go);
 				}
 			}
 

@@ -209,6 +209,8 @@ public class RuleTests : GameTest
     {
         Host.Start("Constellations");
         EnterLevel("Star 1");
+        // Copies of one prefab share a name, and each still counts.
+        GameObject.Find("sticky wall").name = "moving wall";
         Run("drag 0 -192", "release", "frames 60");
         Assert.True(Get<Rigidbody2D>("player").velocity == Vector2.zero);
         // On the wall: its top face is at -3.75, the ball's radius 0.25.
