@@ -260,6 +260,8 @@ public class LevelGenerator : MonoBehaviour
 
             if (Goals.Count < _goalCount)
             {
+                // The next goal is chosen from its own shots only.
+                ShotStats.Clear();
                 currentSolution = GetRandomDirection();
                 _shotSimulation.GetFinalPosition(currentSolution, OnShotSimulated);
             }
