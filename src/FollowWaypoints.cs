@@ -123,6 +123,8 @@ public class FollowWaypoints : MonoBehaviour
             else
             {
                 // Once mode stops after the last waypoint and notifies the listener a single time.
+                // The index goes back to the last waypoint, which OnEnable targets again.
+                currentWaypointIdx -= idxStep;
                 enabled = false;
                 OnAnimationDone();
                 return false;

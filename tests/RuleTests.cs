@@ -150,6 +150,11 @@ public class RuleTests : GameTest
         Assert.Equal(x, mover.transform.position.x, 1);
         Assert.Equal(y, mover.transform.position.y, 1);
         Assert.Equal(stillMoving, follow.enabled);
+
+        // Enabled again, a finished path ends again at its last waypoint.
+        follow.enabled = true;
+        Run("frames 150");
+        Assert.Equal(stillMoving, follow.enabled);
     }
 
     [Fact]
