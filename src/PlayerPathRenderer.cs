@@ -92,6 +92,8 @@ public class PlayerPathRenderer : MonoBehaviour
 		LineRenderer renderer = Instantiate(LineRendererPrefab, transform).GetComponent<LineRenderer>();
 		renderer.sortingLayerName = "Foreground";
 		renderer.sortingOrder = 10;
+		renderer.startColor = currentColor;
+		renderer.endColor = currentColor;
 
 		// Rescale the texture based on the line width. Otherwise, the player
 		// segment and the ghost segment will not appear to be the same
