@@ -166,6 +166,7 @@ public class JobTests : GameTest
         Assert.False(GameControl.Instance.UnlockingConstellation);
         Assert.True(Camera.main.transform.position == new Vector3(12, 0, -10));
         Assert.True(Get<ConstellationStar>("Star 4").playable);
+        Assert.False(Get<Constellation>("Constellation 2").IsCompleted);
         Run("touch 900 500 -5000 0");
         Assert.Equal(16, Camera.main.transform.position.x);
 
