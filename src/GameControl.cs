@@ -348,12 +348,12 @@ public class GameControl : MonoBehaviour
 			}
 		}
 
-		// If no scene is found, the listener is cleared and the overlay fades back in, so the
-		// player stays on the constellation view. OnLevelLoaded stays subscribed for the next
-		// load.
+		// If no scene is found, the listeners are cleared and the overlay fades back in, so the
+		// player stays on the constellation view.
 		if(levelSceneName == string.Empty)
 		{
 			Debug.LogError("can't find scene for " + _levelName);
+			SceneManager.sceneLoaded -= OnLevelLoaded;
 			ScreenTransition.Instance.ClearListener();
 			ScreenTransition.Instance.FadeIn();
 			return;
