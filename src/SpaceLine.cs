@@ -43,9 +43,8 @@ public class SpaceLine : MonoBehaviour
         }
 
         for (int i = 0; i < numPositions; i++) {
-            // t runs 0 to 19/20, so the last point stops short of endCoordinate; with 20 points
-            // the final t is 0.95.
-            float t = (float)i / (float)numPositions;
+            // t runs 0 to 1, so the line ends at endCoordinate.
+            float t = (float)i / (float)(numPositions - 1);
             positions[i] = Vector3.Lerp(Vector3.Lerp(start, mid, t), Vector3.Lerp(mid, end, t), t);
         }
 
