@@ -3,14 +3,14 @@ using UnityEngine;
 public class KillBox : MonoBehaviour
 {
     /// <summary>
-    /// Any player entering the box dies; the meaning of the argument 3 is set by PlayerObject.
+    /// Any player entering the box dies at the level edge.
     /// </summary>
     void OnTriggerEnter2D(Collider2D other)
     {
         PlayerObject player = other.GetComponent<PlayerObject>();
         if (player != null)
         {
-            player.Die(3);
+            player.Die(PlayerObject.LevelEdgeDeath);
         }
     }
 }
