@@ -226,7 +226,7 @@ public class ConstellationStar : MonoBehaviour, IPointerClickHandler
     public void SetPlayable()
     {
         playable = true;
-        GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
+        GetComponent<SpriteRenderer>().color = Color.white;
         GetComponent<ParticleSystem>().Play();
         Arrow = Instantiate(ArrowPrefab);
         Arrow.GetComponent<PointAt>().PointAtTransform = transform;

@@ -6,7 +6,7 @@ public class PlayerPathRenderer : MonoBehaviour
 	public GameObject LineRendererPrefab;
 
 	private List<LineRenderer> _lineRenderers = new List<LineRenderer>();	
-	private Color currentColor = new Color(1f, 1f, 1f);
+	private Color currentColor = Color.white;
 
 	void Awake()
 	{
