@@ -75,7 +75,7 @@ public class Star : MonoBehaviour
             
                 // Bend is largest near the centre (2.5 at 0) and shrinks outward, pointing toward
                 // the star on each side; antistars flip it.
-                float distortion = -2.5f * Mathf.Pow(coordinate, 4f) + distortionFactor;
+                float distortion = -distortionFactor * Mathf.Pow(coordinate, 4f) + distortionFactor;
                 if (coordinate > 0) {
                     distortion *= -1;
                 }
