@@ -34,7 +34,7 @@ public class ForceFieldParticles : MonoBehaviour
 
         // Derives particle spacing from the first system's existing radiusSpread.
         var particleSpawnX = emitterWidth.x / (2f / (particleSystemShape1.radiusSpread) + 1);
-        var particlesPerRow = (int)Mathf.RoundToInt(emitterWidth.x * emitterScale.x / particleSpawnX);
+        var particlesPerRow = Mathf.RoundToInt(emitterWidth.x * emitterScale.x / particleSpawnX);
 
         // The two systems form interleaved rows: system 1 takes the odd slots and system 2 the
         // offset inner ones, so each spread matches its own particle count.
@@ -45,8 +45,8 @@ public class ForceFieldParticles : MonoBehaviour
         particleSystemShape2.radius = (particlesPerRow - 3) * particleSpawnX / (2 * emitterScale.x);
 
         // At least 2 and 1 particles are always emitted, even when the row rounds to very few.
-        burst1.count = (short) Mathf.Max(((int) (particlesPerRow + 1)) / 2,2); 
-        burst2.count = (short) Mathf.Max(((int)(particlesPerRow - 1)) / 2,1);
+        burst1.count = (short) Mathf.Max((particlesPerRow + 1) / 2,2); 
+        burst2.count = (short) Mathf.Max((particlesPerRow - 1) / 2,1);
 
         ParticleSystem1.emission.SetBurst(0, burst1);
         ParticleSystem2.emission.SetBurst(0, burst2);

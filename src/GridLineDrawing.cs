@@ -65,7 +65,7 @@ public class GridLineDrawing : MonoBehaviour
                 float force = 0.5f / (dir.magnitude * dir.magnitude * -Math.Sign(star.forceMagnitude));
                 // Caps the offset at maxForce while keeping its direction sign, so points near a
                 // star cannot fly off.
-                dir = dir.normalized * Math.Min(maxForce, (float) Math.Abs(force)) * Math.Sign(force);
+                dir = dir.normalized * Math.Min(maxForce, Math.Abs(force)) * Math.Sign(force);
                 totalForce += dir;
             }
             lineRenderer.SetPosition(i, origPoint + totalForce);

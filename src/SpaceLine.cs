@@ -44,7 +44,7 @@ public class SpaceLine : MonoBehaviour
 
         for (int i = 0; i < numPositions; i++) {
             // t runs 0 to 1, so the line ends at endCoordinate.
-            float t = (float)i / (float)(numPositions - 1);
+            float t = (float)i / (numPositions - 1);
             positions[i] = Vector3.Lerp(Vector3.Lerp(start, mid, t), Vector3.Lerp(mid, end, t), t);
         }
 

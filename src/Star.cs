@@ -63,7 +63,7 @@ public class Star : MonoBehaviour
             int numDivisions = 13;
             for (int j = 1; j <= numDivisions; j++) {
                 // For j from 1 to 13 this gives about -0.87 up to 0.73 in steps of 1.6/12.
-                float coordinate = 1.6f * (float)j / (float)(numDivisions - 1) - 1;
+                float coordinate = 1.6f * j / (numDivisions - 1) - 1;
                 // Lines through the centre are skipped; normal stars also drop those within 0.1 of
                 // it.
                 if (Mathf.Abs(coordinate) < 0.01 || (!antistar && Mathf.Abs(coordinate) < 0.1)) {
