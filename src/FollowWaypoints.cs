@@ -41,7 +41,7 @@ public class FollowWaypoints : MonoBehaviour
         foreach (Transform child in transform)
         {
             if (child.gameObject.CompareTag("waypoint"))
-                waypoints.Add(new Vector3(child.position.x, child.position.y, child.transform.position.z));
+                waypoints.Add(child.position);
         }
 
         targetWaypoint = waypoints[currentWaypointIdx];
@@ -57,7 +57,7 @@ public class FollowWaypoints : MonoBehaviour
         foreach (Transform child in transform)
         {
             if (child.gameObject.CompareTag("waypoint"))
-                waypoints.Add(new Vector3(child.position.x, child.position.y, child.transform.position.z));
+                waypoints.Add(child.position);
         }
 
         targetWaypoint = waypoints[currentWaypointIdx];

@@ -66,7 +66,7 @@ public class PlayerObject : MonoBehaviour
 		// Simulation has to be independent from game speed changes
 		if( _goalAnimationInProgress )
 		{
-			Vector3 lastPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+			Vector3 lastPosition = transform.position;
 			transform.position = Vector3.MoveTowards(transform.position, _targetGoalPosition,
 													 _goalAnimationStepSize);
 			
