@@ -11,8 +11,8 @@ public class FrameCounter : MonoBehaviour
     private float lowestDelta = 100000;
     private float currentDelta = 0;
     private float highestDelta = 0;
-    private int n = 0;
-    private int n2 = 0;
+    private int frameCount = 0;
+    private int windowCount = 0;
 
     private Text text;
     // Use this for initialization
@@ -25,9 +25,9 @@ public class FrameCounter : MonoBehaviour
     void Update ()
     {
         currentDelta += Time.unscaledDeltaTime;
-        if (++n == 10)
+        if (++frameCount == 10)
         {
-            n = 0;
+            frameCount = 0;
             if (highestDelta < currentDelta)
             {
                 highestDelta = currentDelta;
@@ -42,11 +42,11 @@ public class FrameCounter : MonoBehaviour
             currentDelta = 0;
 
             // Extremes reset every 20 windows, which is 200 frames.
-            if (++n2 == 20)
+            if (++windowCount == 20)
             {
                 lowestDelta = 10000;
                 highestDelta = 0;
-                n2 = 0;
+                windowCount = 0;
             }
         }
 

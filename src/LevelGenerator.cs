@@ -577,16 +577,16 @@ public class LevelGenerator : MonoBehaviour
             float minDistance = playerRadius + goalRadius;
 
             Vector2 finalPos = VisitedPositions[LastElligiblePositionIndex];
-            int IDX = 0;
+            int idx = 0;
 
             foreach (Vector2 currentPos in VisitedPositions)
             {
                 if (Vector2.Distance(currentPos, finalPos) < minDistance)
                 {
-                    return IDX;
+                    return idx;
                 }
 
-                IDX++;
+                idx++;
             }
 
             Debug.LogError("Goal does not appear to lie on player path");
