@@ -106,11 +106,11 @@ public class OffscreenWindow : MonoBehaviour
 
         // On-screen size of the window background. Half of it is kept from each screen edge so the
         // window stays fully visible.
-        Vector3 screenWidth = (maxOnScreen - minOnScreen);
+        Vector3 sizeOnScreen = (maxOnScreen - minOnScreen);
 
-        minX = cameraDimensions.x + screenWidth.x / 2;
-        minY = cameraDimensions.y + screenWidth.y / 2;
-        maxX = cameraDimensions.x + cameraDimensions.width - screenWidth.x / 2;
-        maxY = cameraDimensions.y + cameraDimensions.height - screenWidth.y / 2;
+        minX = cameraDimensions.x + sizeOnScreen.x / 2;
+        minY = cameraDimensions.y + sizeOnScreen.y / 2;
+        maxX = cameraDimensions.x + cameraDimensions.width - sizeOnScreen.x / 2;
+        maxY = cameraDimensions.y + cameraDimensions.height - sizeOnScreen.y / 2;
     }
 }
