@@ -46,7 +46,7 @@ public class GameControl : MonoBehaviour
 	// newly generated levels are added at it's left (if there are
 	// previous random levels) or right (if there are future levels)
 	private int _randomLevelIndex;
-	private GameObject InfoPanel;
+	private GameObject _infoPanel;
 
 	private List<string> _sceneStack = new List<string>();
 	private string[] _sceneNames;
@@ -106,10 +106,10 @@ public class GameControl : MonoBehaviour
 	void Start()
 	{
 		PopulateSceneNamesArray();
-		InfoPanel = GameObject.Find("Demo End Info Panel");
-		if(InfoPanel != null)
+		_infoPanel = GameObject.Find("Demo End Info Panel");
+		if(_infoPanel != null)
 		{
-			InfoPanel.SetActive(false);
+			_infoPanel.SetActive(false);
 		}
 
 		_constellationSceneName = SceneManager.GetActiveScene().name;
@@ -417,10 +417,10 @@ public class GameControl : MonoBehaviour
 	{
 		_constellationManager = GameObject.Find("Constellation Manager").GetComponent<ConstellationManager>();
 
-		InfoPanel = GameObject.Find("Demo End Info Panel");
-		if(InfoPanel != null)
+		_infoPanel = GameObject.Find("Demo End Info Panel");
+		if(_infoPanel != null)
 		{
-			InfoPanel.SetActive(false);
+			_infoPanel.SetActive(false);
 		}
 
 		// The one-argument overload below is the one that unsubscribes this handler, and only when
@@ -854,7 +854,7 @@ public class GameControl : MonoBehaviour
 
 	public void FadeOutInfoPanel()
 	{
-		InfoPanel.GetComponent<Animator>().SetInteger("Animation State", 1);
+		_infoPanel.GetComponent<Animator>().SetInteger("Animation State", 1);
 	}
 
 	public void InfoPanelFadeoutDone()
@@ -877,6 +877,6 @@ public class GameControl : MonoBehaviour
 	{
 		ScreenTransition.Instance.ClearListener();
 		_gameState.InfoPanelShown = true;
-		InfoPanel.SetActive(true);
+		_infoPanel.SetActive(true);
 	}
 }
