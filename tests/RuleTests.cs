@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// The rules, branches and error paths that the jobs rest on.
+// The rules, branches and error paths that the gameplay rests on.
 public class RuleTests : GameTest
 {
     private static string SavePath => Path.Combine(Application.persistentDataPath, "save.dat");

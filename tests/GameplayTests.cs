@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job, each from the start, as a player would run it in the example.
-public class JobTests : GameTest
+// One test for each thing the game does, each from the start, as a player would run it in the example.
+public class GameplayTests : GameTest
 {
     [Fact]
     public void NewStartWritesTheMapToTheSaveAndTheNextStartLoadsIt()
